@@ -1,4 +1,3 @@
-using Assets.Scripts.CharacterClasses;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

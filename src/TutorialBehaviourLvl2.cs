@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using Assets.Scripts.Events;
 
 /// <summary>
 /// Tutorial behaviour level 2 is used to introduce the players
@@ -120,6 +121,7 @@ public class TutorialBehaviourLvl2 : MonoBehaviour
     void Start()
     {
         m_bFirstEnemyFormationAlive = true;
+        FormationInterface.FormationChanged += FormationInterface_FormationChanged;
         // Hidden until the last message, so the player cannot reach it early.
         m_cCapturePoint.SetActive(false);
 
@@ -140,6 +142,16 @@ public class TutorialBehaviourLvl2 : MonoBehaviour
 
         // First instruction of the game!
         InitFirstTapToMove();
+    }
+
+    void OnDestroy()
+    {
+        FormationInterface.FormationChanged -= FormationInterface_FormationChanged;
+    }
+
+    void FormationInterface_FormationChanged(object sender, FormationInterfaceEventArgs e)
+    {
+        FormationTimesDrawn++;
     }
 
     /// <summary>

@@ -75,6 +75,9 @@ namespace Assets.Scripts
             lastPosition = new Vector3(0, 0, 0);
             // Falls back to the sibling order until OnFormationUpdate gives an explicit slot.
             m_iUnitIndex = transform.GetSiblingIndex();
+            Formation formation = GetComponentInParent<Formation>();
+            formation.FormationLeaderArrived += Formation_FormationLeaderArrived;
+            formation.FormationMoving += Formation_FormationMoving;
         }
 
         public void OnFormationUpdate(int unitIndex)
