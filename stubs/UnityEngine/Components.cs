@@ -131,7 +131,7 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static Dictionary<string, int> s_Values;
-        static string s_File;
+        internal static string s_File;
 
         static Dictionary<string, int> Values {
             get {

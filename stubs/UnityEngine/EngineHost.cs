@@ -40,6 +40,7 @@ namespace UnityEngine
             Input.Clear();
             quitRequested = false;
             s_PendingScene = null;
+            PlayerPrefs.s_File = null;
         }
 
         // Replaces the scene's objects with the scene that the host builds under that name.
@@ -231,8 +232,11 @@ namespace UnityEngine
                 s_Methods[(type, methodName)] = method;
             }
             if (method == null) return false;
+            ParameterInfo[] parameters = method.GetParameters();
+            if (parameters.Length == 1 && argument is IConvertible && parameters[0].ParameterType.IsPrimitive)
+                argument = Convert.ChangeType(argument, parameters[0].ParameterType);
             try {
-                object result = method.Invoke(target, method.GetParameters().Length == 0 ? null : new[] { argument });
+                object result = method.Invoke(target, parameters.Length == 0 ? null : new[] { argument });
                 if (result is IEnumerator routine) target.StartCoroutine(routine);
             } catch (TargetInvocationException e) {
                 Debug.LogException(e.InnerException);
