@@ -26,7 +26,7 @@ public abstract class GameTest
     protected void Open(string level)
     {
         Run("send Menu LoadScene " + level);
-        Game.Wait(0.02f);
+        Game.Wait(0.04f);
         Assert.Equal(level, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
 

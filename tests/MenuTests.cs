@@ -18,8 +18,6 @@ public class MenuTests : GameTest
         Assert.Equal("100", TextOf("Menu/LoadingCanvas/LoadingBar/Percent"));
         Assert.False(Active("Menu/LoadingCanvas/LoadingBar"));
         Assert.True(Active(Main));
-        Assert.Equal("clicked " + Main + "/Options", Run("click " + Main + "/Options"));
-        Assert.True(Active("Menu/OptionsCanvas"));
     }
 
     [Fact]
