@@ -61,17 +61,23 @@ public abstract class GameTest
     protected const string Summon = "Camera/UI/SpawnUnitButtonBackgroundEdge/MeterFill/SummonButton";
 
     /// <summary>
-    /// The rows that DBController wrote for this run's player and that level and end screen.
+    /// The one row that DBController wrote for this run's player, that level and that end
+    /// screen: units left, score and seconds taken.
     /// </summary>
-    protected static MySqlDataReader Rows(MySqlConnection connection, string level, string endScreen)
+    protected static int[] OnlyRow(string level, string endScreen)
     {
-        connection.Open();
-        MySqlCommand command = new MySqlCommand("SELECT units_left, score, seconds_taken FROM level_results WHERE user_id = @userId AND level = @level AND end_screen = @endScreen", connection);
-        command.Parameters.AddWithValue("@userId", GameManager.GameManagerRoot.m_gUserID.ToString());
-        command.Parameters.AddWithValue("@level", level);
-        command.Parameters.AddWithValue("@endScreen", endScreen);
-        return command.ExecuteReader();
+        using (MySqlConnection connection = new MySqlConnection("Server=localhost;Database=game_results;User ID=game;Password=game")) {
+            connection.Open();
+            MySqlCommand command = new MySqlCommand("SELECT units_left, score, seconds_taken FROM level_results WHERE user_id = @userId AND level = @level AND end_screen = @endScreen", connection);
+            command.Parameters.AddWithValue("@userId", GameManager.GameManagerRoot.m_gUserID.ToString());
+            command.Parameters.AddWithValue("@level", level);
+            command.Parameters.AddWithValue("@endScreen", endScreen);
+            using (MySqlDataReader rows = command.ExecuteReader()) {
+                Assert.True(rows.Read());
+                int[] row = { rows.GetInt32(0), rows.GetInt32(1), rows.GetInt32(2) };
+                Assert.False(rows.Read());
+                return row;
+            }
+        }
     }
-
-    protected const string ConnectionString = "Server=localhost;Database=game_results;User ID=game;Password=game";
 }

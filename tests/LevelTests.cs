@@ -1,6 +1,5 @@
 using Assets;
 using FortressBreaker;
-using MySqlConnector;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -33,13 +32,7 @@ public class LevelTests : GameTest
         Assert.False(Get<AudioSource>("Camera").isPlaying);
         Assert.Equal(0, Time.timeScale);
         Game.Wait(1);
-        using (MySqlConnection connection = new MySqlConnection(ConnectionString))
-        using (MySqlDataReader rows = Rows(connection, "World 2-1", "GameOver")) {
-            Assert.True(rows.Read());
-            Assert.Equal(0, rows.GetInt32(0));
-            Assert.Equal(3, rows.GetInt32(2));
-            Assert.False(rows.Read());
-        }
+        Assert.Equal(new[] { 0, 0, 3 }, OnlyRow("World 2-1", "GameOver"));
     }
 
     [Fact]
@@ -53,13 +46,7 @@ public class LevelTests : GameTest
         Assert.Equal("Score: 595", TextOf("EndScreens/Success/ScoreCount"));
         Assert.False(Get<AudioSource>("Camera").isPlaying);
         Assert.Equal(0, Time.timeScale);
-        using (MySqlConnection connection = new MySqlConnection(ConnectionString))
-        using (MySqlDataReader rows = Rows(connection, "World 2-2", "Success")) {
-            Assert.True(rows.Read());
-            Assert.Equal(6, rows.GetInt32(0));
-            Assert.Equal(595, rows.GetInt32(1));
-            Assert.False(rows.Read());
-        }
+        Assert.Equal(new[] { 6, 595, 5 }, OnlyRow("World 2-2", "Success"));
     }
 
     [Fact]

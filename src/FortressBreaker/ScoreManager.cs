@@ -5,7 +5,6 @@ namespace FortressBreaker
     /// <summary>
     /// The level's score: points for each unit left, less the seconds taken, never below 0.
     /// </summary>
-    [RequireComponent(typeof(LevelManager))]
     public class ScoreManager : MonoBehaviour {
         [SerializeField]
         private int m_iPointsPerUnit;

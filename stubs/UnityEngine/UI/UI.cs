@@ -79,7 +79,13 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) { m_Calls.Add(call); }
         public void RemoveAllListeners() { m_Calls.Clear(); }
-        public void Invoke() { foreach (UnityAction call in m_Calls.ToArray()) call(); }
+        public void Invoke() { foreach (UnityAction call in m_Calls.ToArray()) Run(() => call()); }
+
+        // A listener's exception is logged and the others still run.
+        internal static void Run(Action call)
+        {
+            try { call(); } catch (Exception e) { Debug.LogException(e); }
+        }
     }
 
     public class UnityEvent<T0>
@@ -87,7 +93,7 @@ namespace UnityEngine.Events
         readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
-        public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in m_Calls.ToArray()) call(arg0); }
+        public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in m_Calls.ToArray()) UnityEvent.Run(() => call(arg0)); }
     }
 }
 
