@@ -110,7 +110,6 @@ namespace UnityEngine
 
         public static void Step(float deltaTime)
         {
-            Time.unscaledDeltaTime = deltaTime;
             Time.deltaTime = deltaTime * Time.timeScale;
             s_Time += Time.deltaTime;
             s_RealTime += deltaTime;
@@ -270,14 +269,12 @@ namespace UnityEngine
     {
         public static float timeScale = 1;
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float fixedDeltaTime { get { return 0.02f; } }
         public static float time { get { return (float)EngineHost.s_Time; } }
-        public static float realtimeSinceStartup { get { return (float)EngineHost.s_RealTime; } }
         public static int frameCount { get; internal set; }
     }
 
-    public enum KeyCode { None, Escape, Space, Return }
+    public enum KeyCode { None, Escape }
 
     // Fed by the host: a press or key holds for the next frame only.
     public static class Input
