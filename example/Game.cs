@@ -56,6 +56,7 @@ public static class Game
     {
         string[] words = line.Trim().Split(' ');
         string rest = string.Join(" ", words.Skip(1));
+        GameObject target = Find(rest);
         try {
             switch (words[0]) {
                 case "wait":
@@ -70,13 +71,13 @@ public static class Game
                     EngineHost.Step(FrameTime);
                     return "pressed " + rest;
                 case "click":
-                    return Find(rest) == null ? "no object at " + rest : EventSystem.Click(Find(rest)) ? "clicked " + rest : rest + " is not clickable";
+                    return target == null ? "no object at " + rest : EventSystem.Click(target) ? "clicked " + rest : rest + " is not clickable";
                 case "destroy":
-                    if (Find(rest) == null) return "no object at " + rest;
-                    UnityEngine.Object.Destroy(Find(rest));
+                    if (target == null) return "no object at " + rest;
+                    UnityEngine.Object.Destroy(target);
                     return "destroyed " + rest;
                 case "show":
-                    return Find(rest) == null ? "no object at " + rest : Show(Find(rest).transform, "");
+                    return target == null ? "no object at " + rest : Show(target.transform, "");
                 case "send":
                     return Send(words);
                 case "set":
@@ -96,8 +97,9 @@ public static class Game
             GameObject target = Find(string.Join(" ", words.Skip(1).Take(i - 1)));
             if (target == null) continue;
             string argument = string.Join(" ", words.Skip(i + 1));
+            GameObject argumentObject = argument == "" ? null : Find(argument);
             double number;
-            object value = argument == "" ? null : Find(argument) != null ? Find(argument)
+            object value = argument == "" ? null : argumentObject != null ? argumentObject
                 : double.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out number) ? (object)number : argument;
             target.SendMessage(words[i], value);
             return "sent " + words[i] + " to " + target.name;
