@@ -122,8 +122,15 @@ public class PlayTests : GameTest
         Assert.InRange(marker.position.z, 7, 8);
         Transform button = Find(Summon).transform;
         float largest = 0;
-        for (int frame = 0; frame < 500 && button.localScale.x <= 1.0001f; frame++) Game.Wait(0.02f);
+        Vector3 last = marker.position;
+        for (int frame = 0; frame < 500 && button.localScale.x <= 1.0001f; frame++) {
+            if (Game.Find("Level/World/ScoreMarker") != null) last = marker.position;
+            Game.Wait(0.02f);
+        }
         Assert.True(Game.Find("Level/World/ScoreMarker") == null, "the marker is destroyed on arrival");
+        // The summon button is a screen point, so the marker homes in under the camera.
+        Vector3 camera = Find("Camera").transform.position;
+        Near(new Vector3(camera.x, 0, camera.z), new Vector3(last.x, 0, last.z), 2.5f);
         for (int frame = 0; frame < 30; frame++) {
             Game.Wait(0.02f);
             largest = System.Math.Max(button.localScale.x, largest);

@@ -246,13 +246,16 @@ namespace UnityEngine
             get { return m_Parent == null ? localScale : Vector3.Scale(m_Parent.lossyScale, localScale); }
         }
 
+        // A root canvas lays its UI out in screen pixels: it sits at the screen's centre, unrotated.
+        bool isRootCanvas { get { return GetComponent<Canvas>() != null && (m_Parent == null || m_Parent.GetComponentInParent<Canvas>() == null); } }
+
         public Vector3 position {
-            get { return m_Parent == null ? localPosition : m_Parent.TransformPoint(localPosition); }
+            get { return isRootCanvas ? new Vector3(Screen.width / 2f, Screen.height / 2f, 0) : m_Parent == null ? localPosition : m_Parent.TransformPoint(localPosition); }
             set { localPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
         }
 
         public Quaternion rotation {
-            get { return m_Parent == null ? localRotation : m_Parent.rotation * localRotation; }
+            get { return isRootCanvas ? Quaternion.identity : m_Parent == null ? localRotation : m_Parent.rotation * localRotation; }
             set { localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
 
