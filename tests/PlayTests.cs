@@ -124,7 +124,7 @@ public class PlayTests : GameTest
         float largest = 0;
         Vector3 last = marker.position;
         for (int frame = 0; frame < 500 && button.localScale.x <= 1.0001f; frame++) {
-            if (Game.Find("Level/World/ScoreMarker") != null) last = marker.position;
+            if (marker != null) last = marker.position;
             Game.Wait(0.02f);
         }
         Assert.True(Game.Find("Level/World/ScoreMarker") == null, "the marker is destroyed on arrival");

@@ -85,7 +85,7 @@ namespace UnityEngine
             }
         }
 
-        static List<MonoBehaviour> Scripts()
+        internal static List<MonoBehaviour> Scripts()
         {
             return Objects().SelectMany(gameObject => gameObject.m_Components.OfType<MonoBehaviour>()).ToList();
         }
@@ -305,9 +305,7 @@ namespace UnityEngine
         public static void Quit()
         {
             EngineHost.quitRequested = true;
-            foreach (GameObject gameObject in EngineHost.Objects().ToList())
-                foreach (MonoBehaviour behaviour in gameObject.m_Components.OfType<MonoBehaviour>().ToArray())
-                    EngineHost.Call(behaviour, "OnApplicationQuit");
+            foreach (MonoBehaviour behaviour in EngineHost.Scripts()) EngineHost.Call(behaviour, "OnApplicationQuit");
         }
     }
 
