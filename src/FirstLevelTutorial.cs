@@ -55,6 +55,7 @@ public class FirstLevelTutorial : MonoBehaviour {
         m_cTextBubble.GetComponent<AudioSource>().Play();
         m_cTextBubble.transform.GetChild(0).GetComponent<Text>().text = m_lTutorialMessagesList[2];
         // Set only after the third message, so clicks during the first two messages are ignored.
+        m_vOldClick = m_vNewClick;
         m_bCheckClick = true;
     }
 

@@ -48,8 +48,8 @@ public class TurretTracking : MonoBehaviour
 
         if (m_cFocusReticle == null)
         {
-            // The reticle is spawned unparented at the origin, so it outlives this turret unless
-            // destroyed elsewhere. Start only hides it.
+            // The reticle is spawned unparented at the origin, so OnDestroy destroys it with this
+            // turret. Start only hides it.
             m_cFocusReticle = Instantiate(m_cFocusReticlePrefab,
                                           new Vector3(0, 0, 0),
                                           Quaternion.Euler(90,0,0));
@@ -148,9 +148,9 @@ public class TurretTracking : MonoBehaviour
             // Reset the debug line positions
             m_lLineVectors = new Vector3[2];
 
-            // Turn off the focus reticle
+            // Destroy the focus reticle
             if (m_cFocusReticle != null)
-                m_cFocusReticle.SetActive(false);
+                Destroy(m_cFocusReticle);
         }
     }
 }

@@ -270,13 +270,13 @@ public class TutorialBehaviour : MonoBehaviour
                 m_iStageIndex++;
             }
         }
-        // Runs every frame from the start, whatever the stage, and goes through the enemy
-        // formation without a null check; once that formation is destroyed, the step guarded by
-        // index 3 relies on this block having set the flag first.
-        if(!m_bFirstCaptainKilled)
+        // Runs every frame from the start, whatever the stage, while the enemy formation and a
+        // captain in it remain; once that formation is destroyed, the step guarded by index 3
+        // relies on this block having set the flag first.
+        if(!m_bFirstCaptainKilled && m_cEnemyTutorialFormation != null)
         {
             // The captain is taken to be the first child of the enemy formation's second child.
-            if(m_cEnemyTutorialFormation.transform.GetChild(1).GetChild(0) != null)
+            if(m_cEnemyTutorialFormation.transform.GetChild(1).childCount > 0)
             {                
                 if (m_cEnemyTutorialFormation.transform.GetChild(1).GetChild(0).GetComponent<FortressBreaker.EnemyHealth>().currentHealth <= 0)
                 {

@@ -107,11 +107,12 @@ public class TutorialBehaviourLvl2 : MonoBehaviour
         set
         {
             m_iFormationTimesDrawn = value;
-            // Any write, including writing the same count, schedules the third step once drawing
-            // has been prompted; m_bCheckIfFormationDrawn is never cleared, so later draws
-            // schedule it again.
+            // Once drawing has been prompted, the first write, even of the same count, schedules
+            // the third step and clears m_bCheckIfFormationDrawn, so later draws do not schedule
+            // it again.
             if(m_bCheckIfFormationDrawn)
             {
+                m_bCheckIfFormationDrawn = false;
                 Invoke("InitThirdStepSpawnEnemies",0.1f);
             }
         }
@@ -235,6 +236,7 @@ public class TutorialBehaviourLvl2 : MonoBehaviour
         // Only the position is reset; the hand keeps the rotation left by the earlier steps.
         m_cHandIcon.GetComponent<RectTransform>().anchoredPosition = new Vector2(202, -71.7f);
 
+        m_vHandIconNewPos = m_lHandIconPosition[1];
 
         StartCoroutine(InfoDrawFormationLinePoints());
     }
@@ -251,6 +253,7 @@ public class TutorialBehaviourLvl2 : MonoBehaviour
         yield return new WaitForSeconds(3f);
         m_cTextWindow.transform.GetChild(0).GetComponent<Text>().text = "Tap and drag a line now";
 
+        m_fCurrentLerpTime = 0;
         m_bAnimateHand = true;
         m_cHandIcon.SetActive(true);
         m_bSecondStepActive = true;

@@ -76,7 +76,7 @@ public class UIButtonBehaviour : MonoBehaviour {
     }
 
     // Use this for initialization.
-    void Start () {
+    void Awake () {
         //Store the initial size.
         m_vStartingSize = transform.localScale;
         //Store original colors.
@@ -114,8 +114,8 @@ public class UIButtonBehaviour : MonoBehaviour {
         if(m_bPulseEnabled && m_bEnlargeUIElement)
         {
             // The step is per frame, not per second. With m_fPulseSizeIncrease 1 at 60 fps and a
-            // 0.5 s phase, the scale grows about 0.3. Scale is not clamped, so it returns to its
-            // start only when both phases get the same number of frames.
+            // 0.5 s phase, the scale grows about 0.3. Scale is not clamped; each pulse cycle starts
+            // again from the starting size, so unequal phases do not add up.
             GetComponent<Transform>().localScale = new Vector3(transform.localScale.x + 0.01f* m_fPulseSizeIncrease, transform.localScale.y + 0.01f * m_fPulseSizeIncrease, transform.localScale.z + 0.01f * m_fPulseSizeIncrease);
         }
         else if(m_bPulseEnabled && !m_bEnlargeUIElement)
@@ -140,7 +140,7 @@ public class UIButtonBehaviour : MonoBehaviour {
     IEnumerator BlinkButton()
     {
         //Set color to a darker variant of the element's original color.
-        Color DarkerDefaultColor = new Color(ButtonDefaultColor.r - 0.725f ,ButtonDefaultColor.g - 0.725f, ButtonDefaultColor.b - 0.725f); 
+        Color DarkerDefaultColor = new Color(ButtonDefaultColor.r - 0.725f ,ButtonDefaultColor.g - 0.725f, ButtonDefaultColor.b - 0.725f, ButtonDefaultColor.a); 
         GetComponent<Image>().color = DarkerDefaultColor;
 
         if(gameObject.GetComponent<Button>() != null)
@@ -181,6 +181,7 @@ public class UIButtonBehaviour : MonoBehaviour {
     {
         // One pulse cycle lasts 2 × m_fPulseSpeed. The default 0.5 gives 1 s, half growing and
         // half shrinking.
+        transform.localScale = m_vStartingSize;
         m_bEnlargeUIElement = true;
         yield return new WaitForSeconds(m_fPulseSpeed);
         m_bEnlargeUIElement = false;
@@ -197,14 +198,14 @@ public class UIButtonBehaviour : MonoBehaviour {
         //Only handles forwards pulses. Checks if non activated, and if atleast 1.2f.
         if (!m_bPulseEnabled && !m_bVeryFastDecrease)
         {
-            // The 1.2 limit is an absolute scale, not relative to the starting size. From 1.0 it
-            // takes 8 frames to pass it, reaching 1.224.
-            if(GetComponent<Transform>().localScale.x < 1.2f)
+            // The 1.2 limit is relative to the starting size. From 1.0 it takes 8 frames to pass
+            // it, reaching 1.224.
+            if(GetComponent<Transform>().localScale.x < m_vStartingSize.x * 1.2f)
             {
                 GetComponent<Transform>().localScale = new Vector3(transform.localScale.x + 0.028f, transform.localScale.y + 0.028f, transform.localScale.z + 0.028f);
 
                 //If UI element is bigger than the max size, start growing back.
-                if(GetComponent<Transform>().localScale.x >= 1.2f)
+                if(GetComponent<Transform>().localScale.x >= m_vStartingSize.x * 1.2f)
                 {
                     m_bVeryFastDecrease = true;
                 }
@@ -233,7 +234,7 @@ public class UIButtonBehaviour : MonoBehaviour {
     //Sets back to original size and color if enabled.
     void ResetToDefault()
     {
-        // This relies on Start having stored the size and colour first.
+        // This relies on Awake having stored the size and colour first.
         transform.localScale = m_vStartingSize;
         GetComponent<Image>().color = ButtonDefaultColor;
 
@@ -243,7 +244,9 @@ public class UIButtonBehaviour : MonoBehaviour {
             GetComponent<Button>().colors = buttonColorInfo;
         }
 
-        // Clearing these lets Update start fresh chains once the behaviour is re-enabled.
+        // Stopping the running chains and clearing these lets Update start fresh chains once the
+        // behaviour is re-enabled.
+        StopAllCoroutines();
         m_bBlinkIsActive = false;
         m_bPulseIsActive = false;
     }

@@ -53,7 +53,7 @@ public class UISideScreenUIPointers : MonoBehaviour {
         for (int i = 0; i < m_lIconsList.Count; i++)
         {
 
-            if (m_lTrackObjectsList[i] != null && m_lIconsList[i].activeSelf)
+            if (m_lTrackObjectsList[i] != null)
             {
                 // This object is turned to face each target in turn. Only the resulting yaw is
                 // used.

@@ -144,8 +144,11 @@ public class LevelTests : GameTest
         Game.Wait(4);
         Near(new Vector3(24, 0, 0), formation.position, 0.5f);
         Quaternion heading = Find(Soldiers + "/Soldier 0").transform.rotation;
-        foreach (int i in new[] { 1, 4, 5 })
-            Assert.InRange(Quaternion.Angle(heading, Find(Soldiers + "/Soldier " + i).transform.rotation), 0, 2.5f);
+        // Each soldier turns to within a degree of the leader and is counted once.
+        for (int i = 0; i < 6; i++) {
+            Assert.InRange(Quaternion.Angle(heading, Find(Soldiers + "/Soldier " + i).transform.rotation), 0, 1);
+            Assert.Equal(1, Get<Assets.Scripts.Soldier>(Soldiers + "/Soldier " + i).objectsAcountedFor);
+        }
 
         // A tap that hits nothing moves nothing.
         Vector3 before = formation.position;

@@ -87,7 +87,13 @@ public class PlayTests : GameTest
     [Fact]
     public void AFullMeterSummonsSoldiers()
     {
-        Open("World 1-2");
+        // Emptied before the button's Start, it keeps its size and colour.
+        Run("send Menu LoadScene World 1-2");
+        Game.Wait(0.02f);
+        Run("send " + Summon + " ResetMeterToZero");
+        Game.Wait(0.02f);
+        Assert.Equal(Vector3.one, Find(Summon).transform.localScale);
+        Assert.Equal(Color.white, Get<Image>(Summon).color);
         Game.Wait(1);
         Assert.InRange(Get<Image>(Ui + "/SpawnUnitButtonBackgroundEdge/MeterFill").fillAmount, 0.4f, 0.6f);
         Assert.False(Get<Button>(Summon).interactable);
@@ -105,10 +111,14 @@ public class PlayTests : GameTest
         Assert.False(Get<Button>(Summon).interactable);
         Assert.False(Active(Ui + "/SpawnUnitButtonBackgroundEdge/MeterFill/ScoreMeterGlow"));
         Assert.Equal(Vector3.one, Find(Summon).transform.localScale);
+        // Full again within the same blink, the earlier blink does not turn it light early.
+        Run("send " + Summon + " ActivateMeterFullBehaviour");
         Game.Wait(0.1f);
         Assert.Equal("Units: 9", TextOf(Ui + "/Units"));
         Assert.Equal(9, Find(Slots).transform.childCount);
-        Game.Wait(3);
+        Game.Wait(0.7f);
+        Assert.True(Get<Image>(Summon).color.r < 0.5f, "one blink at a time");
+        Game.Wait(2.2f);
         Near(Find(Slots).transform.GetChild(6).localPosition, Find(Soldiers).transform.GetChild(6).localPosition, 0.1f);
     }
 
@@ -160,6 +170,9 @@ public class PlayTests : GameTest
         Run("set Camera/SidePointers UISideScreenUIPointers m_fDistanceToHide 500");
         Game.Wait(0.1f);
         Assert.False(icons[1].gameObject.activeSelf);
+        Run("set Camera/SidePointers UISideScreenUIPointers m_fDistanceToHide 15");
+        Game.Wait(0.1f);
+        Assert.True(icons[1].gameObject.activeSelf);
     }
 
     [Fact]

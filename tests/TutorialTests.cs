@@ -62,6 +62,18 @@ public class TutorialTests : GameTest
     }
 
     [Fact]
+    public void Tut1GoesOnToTheCapturePointWhenTheCaptainOrFormationGoesFirst()
+    {
+        foreach (string gone in new[] { "/Captains/Captain", "" }) {
+            Game.Start(DataPath);
+            Open("Tut1");
+            Run("destroy Level/Enemies/EnemyFormation" + gone);
+            Game.Wait(0.1f);
+            TapRightUntil(() => TextOf(Text).StartsWith("Capture and defend the point!"));
+        }
+    }
+
+    [Fact]
     public void Tut2WalksThroughSummonDrawingAndFormation()
     {
         Open("Tut2");
@@ -87,7 +99,7 @@ public class TutorialTests : GameTest
         Assert.Equal("Some formations favour certain battles.", TextOf(Text));
         Game.Wait(3);
         Assert.Equal("Tap and drag a line now", TextOf(Text));
-        Game.Wait(1);
+        Game.Wait(0.5f);
         Assert.InRange(Get<Image>("Tutorial/DottedLine").fillAmount, 0.01f, 0.99f);
 
         Run("click Camera/UI/FormationInterface/Shapes/Wedge");

@@ -217,6 +217,8 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine); }
 
+        public void StopAllCoroutines() { EngineHost.s_Coroutines.RemoveAll(coroutine => coroutine.owner == this); }
+
         public void Invoke(string methodName, float time)
         {
             EngineHost.s_Invokes.Add(new EngineHost.Invocation { owner = this, method = methodName, at = EngineHost.s_Time + time });

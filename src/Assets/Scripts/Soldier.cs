@@ -144,7 +144,7 @@ namespace Assets.Scripts
                 Vector3 curPosition = transform.position;
                 // Rotation happens only while the unit is standing still (position equal to last
                 // frame's), so units still walking into place do not turn.
-                if (LeaderArrived && (currentAngle >=2) && curPosition == lastPosition)
+                if (LeaderArrived && (currentAngle >=1) && curPosition == lastPosition)
                 {                    
                     RotateUnitToFaceLeader();
                 }
