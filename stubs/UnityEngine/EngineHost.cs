@@ -136,7 +136,6 @@ namespace UnityEngine
                 if (behaviour.m_Started && Runs(behaviour)) Call(behaviour, "Update");
 
             foreach (Coroutine coroutine in s_Coroutines.ToArray()) {
-                if (!s_Coroutines.Contains(coroutine)) continue;
                 if (coroutine.owner.m_Destroyed) s_Coroutines.Remove(coroutine);
                 else if (coroutine.frame != Time.frameCount && (coroutine.realtime ? s_RealTime : s_Time) >= coroutine.resumeAt) Advance(coroutine);
             }
