@@ -26,7 +26,7 @@ public class TutorialBehaviour : MonoBehaviour
 
     private GameObject m_cBlackOverlay;
 
-    private GameObject m_cTapCirlce;
+    private GameObject m_cTapCircle;
 
     private GameObject m_cHandIcon;
 
@@ -82,7 +82,7 @@ public class TutorialBehaviour : MonoBehaviour
 
             if (child.name.Contains("HandObjects"))
             {
-                m_cTapCirlce = child.GetChild(0).gameObject;
+                m_cTapCircle = child.GetChild(0).gameObject;
                 m_cHandIcon = child.GetChild(1).gameObject;
             }
         }
@@ -160,7 +160,7 @@ public class TutorialBehaviour : MonoBehaviour
 
     IEnumerator HaltTapButtonInstruction()
     {
-        // Time stays frozen here until OnLaserButtonCick sets timeScale back to 1.
+        // Time stays frozen here until OnLaserButtonClick sets timeScale back to 1.
         Time.timeScale = 0;
 
         m_cTextWindow.transform.GetChild(0).GetComponent<Text>().text = "Tap the button!";
@@ -168,7 +168,7 @@ public class TutorialBehaviour : MonoBehaviour
         yield return new WaitForSecondsRealtime(0.1f);
     }
 
-    void OnLaserButtonCick()
+    void OnLaserButtonClick()
     {
         // Removes the listener so a second press does not schedule step five again.
         m_cCaptainExecuteButton.GetComponent<Button>().onClick.RemoveAllListeners();
@@ -281,7 +281,7 @@ public class TutorialBehaviour : MonoBehaviour
                 if (m_cEnemyTutorialFormation.transform.GetChild(1).GetChild(0).GetComponent<FortressBreaker.EnemyHealth>().currentHealth <= 0)
                 {
                     m_bFirstCaptainKilled = true;
-                    m_cCaptainExecuteButton.GetComponent<Button>().onClick.AddListener(() => { OnLaserButtonCick(); });
+                    m_cCaptainExecuteButton.GetComponent<Button>().onClick.AddListener(() => { OnLaserButtonClick(); });
 
                     Invoke("InitFourthStepTapCaptainKillButton",0.1f);
                     m_iStageIndex++;

@@ -33,7 +33,7 @@ public class TutorialBehaviourLvl2 : MonoBehaviour
 
     private GameObject m_cBlackOverlay;
 
-    private GameObject m_cTapCirlce;
+    private GameObject m_cTapCircle;
 
     private GameObject m_cHandIcon;
 
@@ -136,7 +136,7 @@ public class TutorialBehaviourLvl2 : MonoBehaviour
 
             if (child.name.Contains("HandObjects"))
             {
-                m_cTapCirlce = child.GetChild(0).gameObject;
+                m_cTapCircle = child.GetChild(0).gameObject;
                 m_cHandIcon = child.GetChild(1).gameObject;
             }
         }
