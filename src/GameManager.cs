@@ -74,8 +74,7 @@ public class GameManager {
         for (int i = 0; i < gameLevelsUnlocked.Count; i++) {
             // A missing key reads as 0 (locked). Convert.ToByte throws if a stored value is
             // outside 0–255.
-            int tmpLevelStatus = PlayerPrefs.GetInt(DebugLevelList[i]);
-            GameManagerRoot.gameLevelsUnlocked[DebugLevelList[i]] = Convert.ToByte(tmpLevelStatus);
+            GameManagerRoot.gameLevelsUnlocked[DebugLevelList[i]] = Convert.ToByte(PlayerPrefs.GetInt(DebugLevelList[i]));
         }
     }
 }

@@ -49,7 +49,6 @@ public class GameMenuModule : MonoBehaviour {
             Canvas tmpCanvas = m_lGameMenus[i].GetComponent<Canvas>();
             // Only direct children carrying a Selectable are mapped to their menu's canvas.
             foreach (Transform btnTransform in m_lGameMenus[i].transform) {
-                Selectable hasToggle = btnTransform.gameObject.GetComponent<Selectable>();
                 if (btnTransform.gameObject.GetComponent<Selectable>() != null) {
 
                     m_lMenuButtons.Add(btnTransform.gameObject, tmpCanvas);

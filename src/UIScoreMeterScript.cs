@@ -127,13 +127,13 @@ public class UIScoreMeterScript : MonoBehaviour {
         m_bMeterFull = true;
 
         //Activates the navigation if referenced.
-        UIButtonBehaviour temp = gameObject.transform.GetComponent<UIButtonBehaviour>();
+        UIButtonBehaviour buttonBehaviour = gameObject.transform.GetComponent<UIButtonBehaviour>();
         
-        if(temp != null)
+        if(buttonBehaviour != null)
         {
             // RequireComponent guarantees this component exists. A Button is also assumed here.
-            temp.UIButtonBehaviourEnabled = true;
-            temp.transform.GetComponent<Button>().interactable = true;
+            buttonBehaviour.UIButtonBehaviourEnabled = true;
+            buttonBehaviour.transform.GetComponent<Button>().interactable = true;
         }
     
         //Foreach to find the Glow Image.
@@ -178,12 +178,12 @@ public class UIScoreMeterScript : MonoBehaviour {
 
         m_fCurrentScore = 0.0f;
 
-        UIButtonBehaviour temp = gameObject.transform.GetComponent<UIButtonBehaviour>();
+        UIButtonBehaviour buttonBehaviour = gameObject.transform.GetComponent<UIButtonBehaviour>();
 
-        if (temp != null)
+        if (buttonBehaviour != null)
         {
-            temp.UIButtonBehaviourEnabled = false;
-            temp.transform.GetComponent<Button>().interactable = false;
+            buttonBehaviour.UIButtonBehaviourEnabled = false;
+            buttonBehaviour.transform.GetComponent<Button>().interactable = false;
         }
 
         //Foreach to find the Glow Image.

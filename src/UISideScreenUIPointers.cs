@@ -59,8 +59,7 @@ public class UISideScreenUIPointers : MonoBehaviour {
                 // used.
                 transform.LookAt(m_lTrackObjectsList[i].transform);
 
-                Quaternion Rot = transform.rotation;
-                Vector3 RotEuler = Rot.eulerAngles;
+                Vector3 RotEuler = transform.rotation.eulerAngles;
                 //Lock xz to get only y rotations
                 RotEuler = new Vector3(0, 0, RotEuler.y);
 
@@ -68,8 +67,7 @@ public class UISideScreenUIPointers : MonoBehaviour {
                 // processed.
                 m_cCompasUIImage.transform.rotation = Quaternion.Euler(RotEuler);
 
-                float AngleVal = RotEuler.z;
-                m_lIconsList[i].transform.GetChild(0).GetChild(0).transform.localRotation = Quaternion.Euler(0, 0, AngleVal);
+                m_lIconsList[i].transform.GetChild(0).GetChild(0).transform.localRotation = Quaternion.Euler(0, 0, RotEuler.z);
 
                 if (!m_lTrackObjectsList[i].activeInHierarchy)
                 {

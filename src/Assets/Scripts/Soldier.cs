@@ -116,12 +116,7 @@ namespace Assets.Scripts
 
         Vector3 RotateFormation(GameObject leaderRotationUnit)
         {
-            Vector3 returnVal;
-            returnVal.x = leaderRotationUnit.transform.rotation.eulerAngles.x;
-            returnVal.y = leaderRotationUnit.transform.rotation.eulerAngles.y;
-            returnVal.z = leaderRotationUnit.transform.rotation.eulerAngles.z;
-
-            return returnVal;
+            return leaderRotationUnit.transform.rotation.eulerAngles;
         }
 
         void RotateUnitToFaceLeader()
