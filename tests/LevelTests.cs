@@ -55,7 +55,7 @@ public class LevelTests : GameTest
         Open("Tut1");
         Run("send Level LevelCompleted EndScreens/Success");
         Run("click EndScreens/Success/NextLevel");
-        Game.Wait(0.02f);
+        Game.Wait(Game.FrameTime);
         Assert.Equal("Tut2", SceneManager.GetActiveScene().name);
         Assert.Equal(1, PlayerPrefs.GetInt("Tut2"));
 
@@ -153,7 +153,7 @@ public class LevelTests : GameTest
         // A tap that hits nothing moves nothing.
         Vector3 before = formation.position;
         Run("destroy Level/World/Ground");
-        Game.Wait(0.02f);
+        Game.Wait(Game.FrameTime);
         Run("tap 790 590");
         Game.Wait(1);
         Near(before, formation.position);

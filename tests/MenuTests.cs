@@ -95,9 +95,9 @@ public class MenuTests : GameTest
         Run("click " + Main + "/LevelSelect");
         Run("click " + Levels + "/Tut1");
         Assert.True(Active("LoadingOverlay"));
-        Game.Wait(0.02f);
+        Game.Wait(Game.FrameTime);
         Assert.Equal("Tut1", SceneManager.GetActiveScene().name);
-        Game.Wait(0.02f);
+        Game.Wait(Game.FrameTime);
         Assert.Equal("Units: 6", TextOf(Ui + "/Units"));
     }
 }

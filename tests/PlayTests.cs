@@ -15,11 +15,11 @@ public class PlayTests : GameTest
         Near(Find("Level/World/Players/PlayerFormation").transform.position + new Vector3(0, 25, -20), camera.position);
 
         Run("send Level FlashRed");
-        Game.Wait(0.02f);
+        Game.Wait(Game.FrameTime);
         Assert.InRange(Get<Image>(Ui + "/Flash").color.r, 0.9f, 1);
         Assert.InRange(Get<Image>(Ui + "/Flash").color.g, 0, 0.1f);
         Run("send Level FlashWhite");
-        Game.Wait(0.02f);
+        Game.Wait(Game.FrameTime);
         Assert.InRange(Get<Image>(Ui + "/Flash").color.g, 0.9f, 1);
         Game.Wait(1);
         Assert.Equal(0, Get<Image>(Ui + "/Flash").color.a);
@@ -78,7 +78,7 @@ public class PlayTests : GameTest
         Game.Wait(3);
         Assert.True(turret.IsPlayerInRange);
         Run("set Level/World/TurretBase EnemyHealth currentHealth 0");
-        Game.Wait(0.02f);
+        Game.Wait(Game.FrameTime);
         Assert.False(line.enabled);
         Assert.False(reticle.activeSelf);
         Assert.False(turret.IsPlayerInRange);
@@ -89,9 +89,9 @@ public class PlayTests : GameTest
     {
         // Emptied before the button's Start, it keeps its size and colour.
         Run("send Menu LoadScene World 1-2");
-        Game.Wait(0.02f);
+        Game.Wait(Game.FrameTime);
         Run("send " + Summon + " ResetMeterToZero");
-        Game.Wait(0.02f);
+        Game.Wait(Game.FrameTime);
         Assert.Equal(Vector3.one, Find(Summon).transform.localScale);
         Assert.Equal(Color.white, Get<Image>(Summon).color);
         Game.Wait(1);
@@ -135,14 +135,14 @@ public class PlayTests : GameTest
         Vector3 last = marker.position;
         for (int frame = 0; frame < 500 && button.localScale.x <= 1.0001f; frame++) {
             if (marker != null) last = marker.position;
-            Game.Wait(0.02f);
+            Game.Wait(Game.FrameTime);
         }
         Assert.True(Game.Find("Level/World/ScoreMarker") == null, "the marker is destroyed on arrival");
         // The summon button is a screen point, so the marker homes in under the camera.
         Vector3 camera = Find("Camera").transform.position;
         Near(new Vector3(camera.x, 0, camera.z), new Vector3(last.x, 0, last.z), 2.5f);
         for (int frame = 0; frame < 30; frame++) {
-            Game.Wait(0.02f);
+            Game.Wait(Game.FrameTime);
             largest = System.Math.Max(button.localScale.x, largest);
         }
         Assert.InRange(largest, 1.19f, 1.23f);

@@ -13,7 +13,7 @@ public class TutorialTests : GameTest
     {
         for (int tap = 0; tap < 8 && !reached(); tap++) {
             Run("tap 790 288");
-            for (int frame = 0; frame < 150 && !reached(); frame++) Game.Wait(0.02f);
+            for (int frame = 0; frame < 150 && !reached(); frame++) Game.Wait(Game.FrameTime);
         }
         Assert.True(reached());
     }
@@ -136,7 +136,7 @@ public class TutorialTests : GameTest
 
         // The waypoint at z 30 starts step 3 when a soldier enters it.
         Run("tap 400 525");
-        for (int frame = 0; frame < 300 && Game.Find("Tutorial/WayPoints/WayPoint") != null; frame++) Game.Wait(0.02f);
+        for (int frame = 0; frame < 300 && Game.Find("Tutorial/WayPoints/WayPoint") != null; frame++) Game.Wait(Game.FrameTime);
         Assert.Equal("Message 5", TextOf(Bubble));
         Assert.True(Active("Tutorial/SwitchButton"));
         Assert.Equal("Tutorial/SwitchButton is not clickable", Run("click Tutorial/SwitchButton"));
