@@ -6,9 +6,6 @@ using UnityEngine.UI;
 
 public class FirstLevelTutorial : MonoBehaviour {
 
-    /// <summary>
-    /// Tutorial messages need at least 17 entries, because indices 0 to 16 are shown in order.
-    /// </summary>
     [SerializeField] private GameObject m_cSwitchButton;
     [SerializeField] private GameObject m_cSecondFormation;
     [SerializeField] private GameObject m_cFormationButton1;
@@ -21,6 +18,9 @@ public class FirstLevelTutorial : MonoBehaviour {
 
     private bool m_bCheckClick;
     private bool m_bSwitchButtonClickedOnce;
+    /// <summary>
+    /// Tutorial messages need at least 17 entries, because indices 0 to 16 are shown in order.
+    /// </summary>
     [SerializeField] private List<string> m_lTutorialMessagesList = new List<string>();
 
     void Start() {

@@ -11,7 +11,7 @@ using Assets.Scripts.Events;
 public class TutorialBehaviourLvl2 : MonoBehaviour
 {
     /// <summary>
-    /// The C enemy tutorial formation.
+    /// The enemy tutorial formation.
     /// </summary>
     [SerializeField]
     private GameObject m_cEnemyTutorialFormation;
